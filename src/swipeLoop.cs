@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class swipeLoop : MonoBehaviour
+{
+    public bool esquerda;
+    public bool direita;
+}
