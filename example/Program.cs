@@ -1,0 +1,128 @@
+// The start: does the host's part (the scenes, the camera, the clock) so a user can play from the
+// console. One input line is one thing a user does; after it the screen is printed.
+//   press <object>            press a button (the handler its scene wires to it)
+//   type <field> = <text>     type into an input field and leave it
+//   show <card> / hide <card> show a picture card to the camera, or take it away
+//   wait <seconds>            let time pass
+//   quit                      close the game
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    const int FrameMs = 20;
+
+    public static int Main(string[] args)
+    {
+        Host.Echo = args.Contains("--logs");
+        Host.Reset(Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS") ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "card-quiz-prefs.json"));
+        Scenes.Register();
+        Host.LoadNow("MainMenu");
+        Run(10);
+        Print();
+
+        var lines = new BlockingCollection<string>();
+        new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
+        while (!Host.QuitRequested)
+        {
+            if (!lines.TryTake(out string line, FrameMs))
+            {
+                if (lines.IsCompleted) break;
+                Run(1);
+                continue;
+            }
+            line = line.Trim();
+            if (line == "" || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            try { Do(line); }
+            catch (Exception e) { Console.WriteLine("  ? " + e.Message); }
+            Run(10);
+            Print();
+        }
+        return 0;
+    }
+
+    static void Run(int frames)
+    {
+        for (int i = 0; i < frames && !Host.QuitRequested; i++)
+        {
+            Host.Frames(1);
+            Scenes.Fisica();
+            Thread.Sleep(FrameMs);
+        }
+    }
+
+    static void Do(string line)
+    {
+        string verb = line.Split(' ')[0];
+        string rest = line.Substring(verb.Length).Trim();
+        switch (verb)
+        {
+            case "press":
+                GameObject button = Active(rest, Scenes.Clicks.Keys);
+                if (button.GetComponent<Button>() != null && !button.GetComponent<Button>().interactable) throw new Exception(rest + " is not enabled");
+                Scenes.Clicks[button]();
+                break;
+            case "type":
+                string[] parts = rest.Split(new[] { '=' }, 2);
+                GameObject field = GameObject.Find(parts[0].Trim()) ?? throw new Exception("no field " + parts[0].Trim());
+                field.GetComponent<TMP_InputField>().text = parts.Length > 1 ? parts[1].Trim() : "";
+                if (Scenes.Edits.TryGetValue(field, out var edit)) edit(field.GetComponent<TMP_InputField>().text);
+                break;
+            case "show":
+            case "hide":
+                if (!Scenes.Cards.TryGetValue(rest, out GameObject card) || card == null) throw new Exception("no card " + rest);
+                card.SetActive(verb == "show");
+                break;
+            case "wait":
+                Run((int)Math.Round(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture) / Host.Step));
+                break;
+            case "quit":
+                Application.Quit();
+                break;
+            default:
+                throw new Exception("unknown: " + verb);
+        }
+    }
+
+    static GameObject Active(string name, IEnumerable<GameObject> among)
+    {
+        return among.FirstOrDefault(g => g != null && g.name == name && g.activeInHierarchy) ?? throw new Exception("no button " + name + " on screen");
+    }
+
+    static int shown;
+
+    static void Print()
+    {
+        Console.WriteLine("== scene: " + SceneManager.GetActiveScene().name);
+        var buttons = new List<string>();
+        foreach (GameObject root in Host.Roots()) Walk(root, buttons);
+        if (buttons.Count > 0) Console.WriteLine("   buttons: " + string.Join(" | ", buttons));
+        foreach (string s in Host.Shown.Skip(shown)) Console.WriteLine("   * " + s);
+        shown = Host.Shown.Count;
+    }
+
+    static void Walk(GameObject go, List<string> buttons)
+    {
+        if (go == null || !go.activeInHierarchy) return;
+        if (Scenes.Clicks.ContainsKey(go))
+        {
+            var b = go.GetComponent<Button>();
+            buttons.Add(go.name + (b != null && !b.interactable ? " (off)" : ""));
+            return;
+        }
+        if (Scenes.Panels.Contains(go)) Console.WriteLine("   [" + go.name + "]");
+        var text = go.GetComponent<TMP_Text>();
+        if (text != null && text.text != "") Console.WriteLine("   " + go.transform.parent?.gameObject.name + "/" + go.name + ": " + text.text);
+        var input = go.GetComponent<TMP_InputField>();
+        if (input != null) Console.WriteLine("   <" + go.name + "> " + input.text);
+        for (int i = 0; i < go.transform.childCount; i++) Walk(go.transform.GetChild(i).gameObject, buttons);
+    }
+}
