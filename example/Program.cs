@@ -65,36 +65,17 @@ public static class Program
         string rest = line.Substring(verb.Length).Trim();
         switch (verb)
         {
-            case "press":
-                GameObject button = Active(rest, Scenes.Clicks.Keys);
-                if (button.GetComponent<Button>() != null && !button.GetComponent<Button>().interactable) throw new Exception(rest + " is not enabled");
-                Scenes.Clicks[button]();
-                break;
+            case "press": Scenes.Press(rest); break;
             case "type":
                 string[] parts = rest.Split(new[] { '=' }, 2);
-                GameObject field = GameObject.Find(parts[0].Trim()) ?? throw new Exception("no field " + parts[0].Trim());
-                field.GetComponent<TMP_InputField>().text = parts.Length > 1 ? parts[1].Trim() : "";
-                if (Scenes.Edits.TryGetValue(field, out var edit)) edit(field.GetComponent<TMP_InputField>().text);
+                Scenes.Type(parts[0].Trim(), parts.Length > 1 ? parts[1].Trim() : "");
                 break;
-            case "show":
-            case "hide":
-                if (!Scenes.Cards.TryGetValue(rest, out GameObject card) || card == null) throw new Exception("no card " + rest);
-                card.SetActive(verb == "show");
-                break;
-            case "wait":
-                Run((int)Math.Round(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture) / Host.Step));
-                break;
-            case "quit":
-                Application.Quit();
-                break;
-            default:
-                throw new Exception("unknown: " + verb);
+            case "show": Scenes.Show(rest, true); break;
+            case "hide": Scenes.Show(rest, false); break;
+            case "wait": Run((int)Math.Round(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture) / Host.Step)); break;
+            case "quit": Application.Quit(); break;
+            default: throw new Exception("unknown: " + verb);
         }
-    }
-
-    static GameObject Active(string name, IEnumerable<GameObject> among)
-    {
-        return among.FirstOrDefault(g => g != null && g.name == name && g.activeInHierarchy) ?? throw new Exception("no button " + name + " on screen");
     }
 
     static int shown;

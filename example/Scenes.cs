@@ -41,10 +41,38 @@ public static class Scenes
 
     public static void Register()
     {
+        Clicks.Clear(); Edits.Clear(); Panels.Clear(); Cards.Clear();
         Host.RegisterScene("MainMenu", 0, MainMenu);
         Host.RegisterScene("Gameplay Menu", 2, GameplayMenu);
         Host.RegisterScene("Gameplay", 3, Gameplay);
         Host.RegisterScene("Pos Gameplay", 4, PosGameplay);
+    }
+
+    // ---- what a user does ----------------------------------------------------------------
+
+    /// <summary>Presses the button on screen with this name: its wired handler runs, if it is enabled.</summary>
+    public static void Press(string name)
+    {
+        GameObject button = Clicks.Keys.FirstOrDefault(g => g != null && g.name == name && g.activeInHierarchy)
+            ?? throw new InvalidOperationException("no button " + name + " on screen");
+        if (button.GetComponent<Button>() != null && !button.GetComponent<Button>().interactable)
+            throw new InvalidOperationException(name + " is not enabled");
+        Clicks[button]();
+    }
+
+    /// <summary>Types into the field on screen with this name and leaves it.</summary>
+    public static void Type(string name, string text)
+    {
+        GameObject field = GameObject.Find(name) ?? throw new InvalidOperationException("no field " + name);
+        field.GetComponent<TMP_InputField>().text = text;
+        if (Edits.TryGetValue(field, out var edit)) edit(text);
+    }
+
+    /// <summary>The camera finds a card (its target is enabled) or loses it.</summary>
+    public static void Show(string card, bool visible)
+    {
+        if (!Cards.TryGetValue(card, out GameObject target) || target == null) throw new InvalidOperationException("no card " + card);
+        target.SetActive(visible);
     }
 
     // ---- helpers -------------------------------------------------------------------------
