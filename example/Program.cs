@@ -96,7 +96,8 @@ public static class Program
         if (Scenes.Clicks.ContainsKey(go))
         {
             var b = go.GetComponent<Button>();
-            buttons.Add(go.name + (b != null && !b.interactable ? " (off)" : ""));
+            string label = go.transform.childCount > 0 ? go.transform.GetChild(0).GetComponent<TMP_Text>()?.text : null;
+            buttons.Add(go.name + (label != null && label != go.name ? " [" + label + "]" : "") + (b != null && !b.interactable ? " (off)" : ""));
             return;
         }
         if (Scenes.Panels.Contains(go)) Console.WriteLine("   [" + go.name + "]");

@@ -158,13 +158,13 @@ public class scr_Botao : MonoBehaviour
             {
                 GameObject.Find("Paineis").transform.GetChild(0).gameObject.SetActive(true);
                 GameObject.Find("Paineis").transform.GetChild(1).gameObject.SetActive(false);
-                GameObject.Find("Panel Parental Control").transform.GetChild(1).gameObject.SetActive(false);
-                GameObject.Find("Panel Parental Control").transform.GetChild(0).gameObject.SetActive(true);
+                GameObject.Find("Painel Parental Control").transform.GetChild(1).gameObject.SetActive(false);
+                GameObject.Find("Painel Parental Control").transform.GetChild(0).gameObject.SetActive(true);
             }
             else
             {
-                GameObject.Find("Panel Parental Control").transform.GetChild(1).gameObject.SetActive(false);
-                GameObject.Find("Panel Parental Control").transform.GetChild(0).gameObject.SetActive(true);
+                GameObject.Find("Painel Parental Control").transform.GetChild(1).gameObject.SetActive(false);
+                GameObject.Find("Painel Parental Control").transform.GetChild(0).gameObject.SetActive(true);
             }
         }
     }
