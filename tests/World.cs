@@ -14,7 +14,7 @@ public abstract class World : IDisposable
 
     protected World()
     {
-        Host.Echo = false;
+        Host.Echo = Environment.GetEnvironmentVariable("TEST_ECHO") == "1";
         Host.Reset(prefs);
         Host.Seed(7);
         Scenes.Register();
