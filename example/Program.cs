@@ -21,7 +21,7 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        Host.Echo = args.Contains("--logs");
+        Host.Echo = !args.Contains("--quiet");
         Host.Reset(Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS") ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "card-quiz-prefs.json"));
         Scenes.Register();
         Host.LoadNow("MainMenu");
