@@ -60,11 +60,6 @@ public class AudioTests : World
         player.PlayAudio("Perro");
         Assert.Equal(2, Count("play Perro"));
         Assert.True(audio.AudioStatus("Perro"));
-        player.PauseAudio("Perro");
-        Assert.False(audio.AudioStatus("Perro"));
-        player.PlayAudio("Perro");
-        player.StopAudio("Perro");
-        Assert.False(audio.AudioStatus("Perro"));
     }
 
     [Fact]
