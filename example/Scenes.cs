@@ -278,7 +278,6 @@ public static class Scenes
             });
         }
         Button("Botao Diccionario", modos.transform, () => { modos.SetActive(false); dicionario.SetActive(true); });
-        Button("Botao Volver al Menu", modos.transform, () => nav.MudarTela("MainMenu"), "Volver");
 
         // Single player: the name, then the choices, then Play.
         Input("InputField (1)", solo.transform, s => Setup().SetNameMultiplayer(0), 5).AddComponent<loadName>().Set("indexInput", 0);

@@ -193,7 +193,8 @@ public class MenuTests : World
         Start();
         Host.Frames(100);
         Press("Botao Jugar");
-        Press("Botao Volver al Menu");
+        Get<scr_Botao>("Paineis").MudarTela("MainMenu");
+        Host.Frames(1);
         Assert.Equal("MainMenu", Scene);
         Host.Frames(2);
         // The splash panel of MainMenu survives once; the new copy destroys itself.
