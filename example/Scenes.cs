@@ -270,8 +270,7 @@ public static class Scenes
             Button("Botao " + modo, modos.transform, () =>
             {
                 Setup().SetModoDeJogo(m);
-                if (alvo == solo) for (int i = 1; i < 4; i++) Setup().DesativarPlayer(i);
-                if (alvo == wifi) for (int i = 1; i < 4; i++) Setup().DesativarPlayer(i);
+                if (alvo != multi) for (int i = 1; i < 4; i++) Setup().DesativarPlayer(i);
                 modos.SetActive(false);
                 alvo.SetActive(true);
                 if (alvo == multi) for (int i = 0; i < 4; i++) Setup().PopularNome(i);
@@ -289,7 +288,7 @@ public static class Scenes
         for (int i = 0; i < 4; i++)
         {
             int n = i;
-            GameObject campo = Input("InputField (" + (i + 1) + ")", multi.transform, s => Setup().SetNameMultiplayer(n), 5);
+            Input("InputField (" + (i + 1) + ")", multi.transform, s => Setup().SetNameMultiplayer(n), 5);
             Button("Borrar (" + (i + 1) + ")", multi.transform, () => Setup().EraseNameMultiplayer(n), "Borrar");
         }
         Opcoes(multi.transform);

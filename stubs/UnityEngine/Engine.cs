@@ -161,9 +161,7 @@ namespace UnityEngine
 
     public class AudioClip : Object { }
 
-    public class Texture : Object { }
-
-    public class Texture2D : Texture
+    public class Texture2D : Object
     {
         readonly int width, height;
         readonly byte[] pixels;

@@ -219,7 +219,7 @@ namespace UnityEngine
             else gameObject.MoveToScene(null);
             parentTransform = newParent;
             if (newParent != null) newParent.children.Add(this);
-            else gameObject.MoveToScene(Host.ActiveSceneData());
+            else gameObject.MoveToScene(Host.active);
             bool now = gameObject.activeInHierarchy;
             if (was && !now) Host.Deactivate(gameObject);
             else if (!was && now) Host.Activate(gameObject);
