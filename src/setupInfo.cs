@@ -84,7 +84,7 @@ public class setupInfo : MonoBehaviour
     {
 
         GameObject input = GameObject.Find("InputField (" + (indexPlayer + 1) + ")");
-        players[indexPlayer].nomePlayer = null;
+        players[indexPlayer].nomePlayer = "";
         PlayerPrefs.SetString("Nome Player" + indexPlayer, null);
         input.GetComponent<TMP_InputField>().text = null;
     }

@@ -60,13 +60,29 @@ public class MenuTests : World
         Assert.Equal("Beto", Setup.players[1].nomePlayer);
         Assert.Equal("Beto", Find("InputField (2)").GetComponent<TMP_InputField>().text);
         Assert.False(Find("InputField (2)").transform.GetChild(2).gameObject.activeInHierarchy);
-        Press("Borrar (2)");
-        Assert.Null(Setup.players[1].nomePlayer);
-        Assert.Equal("", PlayerPrefs.GetString("Nome Player1", "x"));
-        Assert.Equal("", Find("InputField (2)").GetComponent<TMP_InputField>().text);
-        Setup.players[2].nomePlayer = "Caio";
-        Setup.DesativarPlayer(2);
-        Assert.Equal("", Setup.players[2].nomePlayer);
+        Scenes.Type("InputField (1)", "Ana");
+        Scenes.Type("InputField (3)", "Caro");
+        Press("Borrar (3)");
+        Assert.Equal("", PlayerPrefs.GetString("Nome Player2", "x"));
+        Assert.Equal("", Find("InputField (3)").GetComponent<TMP_InputField>().text);
+        Setup.players[3].nomePlayer = "Davi";
+        Setup.DesativarPlayer(3);
+
+        // The erased and the disabled slots are no players: the turns go Ana, Beto, Ana.
+        Press("Opcion Animales", 0);
+        Press("Opcion 5 rondas", 0);
+        Press("Botao Play Multi", 6);
+        gameplayManager gm = Get<gameplayManager>("Game Manager (Competitive Multi)");
+        var turnos = new System.Collections.Generic.List<string>();
+        for (int i = 0; i < 3; i++)
+        {
+            turnos.Add(Text(gm.gameObject, 3));
+            string carta = Scenes.Cards.Keys.First(c => !gm.perguntaAtual.respostas.Contains(c));
+            Scenes.Show(carta, true);
+            Scenes.Show(carta, false);
+            Press("Botao_Proxima_Perrgunta(Big)");
+        }
+        Assert.Equal(new[] { "Ana", "Beto", "Ana" }, turnos);
     }
 
     [Theory]
