@@ -69,13 +69,13 @@ public class scr_Botao : MonoBehaviour
         setupInfo setupScript = setup.GetComponent<setupInfo>();
         if (setupScript.modoDeJogo == "Competition Wifi") 
         {
-            // The name moves only for a client leaving Pos Gameplay. Leaving Gameplay keeps both
-            // slots unchanged.
+            // The name moves only for a client leaving Pos Gameplay for the menus. Leaving Gameplay,
+            // and a replay (Pos Gameplay to Gameplay), keep both slots unchanged.
             if (SceneManager.GetActiveScene().name == "Gameplay" || SceneManager.GetActiveScene().name == "Pos Gameplay")
             {
                 if (setupScript.is_server == false)
                 {
-                    if (SceneManager.GetActiveScene().name != "Gameplay")
+                    if (SceneManager.GetActiveScene().name != "Gameplay" && proxTela != "Gameplay")
                     {
                         setupScript.players[0].nomePlayer = setupScript.players[1].nomePlayer;
                         setupScript.players[1].nomePlayer = "";

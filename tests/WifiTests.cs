@@ -218,6 +218,39 @@ public class WifiTests : World
     }
 
     [Fact]
+    public void JoinerReplayKeepsBothPlayersHostFirst()
+    {
+        Lobby("Beto");
+        var server = new TcpListener(IPAddress.Loopback, 9632);
+        server.Start();
+        try
+        {
+            Scenes.Type("InsiraCodigo (Input)", "1");
+            Press("Botao_ConectarComServer", 0);
+            using (var ana = new Peer(server.AcceptTcpClient()))
+            {
+                ana.Send("%IDENTIFICACAO|Ana");
+                ana.Send("&SETUP& Categoria Selecionada|Frutas| &CategoriaIndex |2| &DificuldadeSelecionada |1| &RoundsSelecionados |1");
+                ana.Send("&STARTGAME&");
+                ana.Expect(l => l == "&GAMESTARTED");
+                for (int turno = 0; turno < 2; turno++)
+                {
+                    ana.Send("&REGISTRAR_ACERTO|");
+                    ana.Send("&REGISTRAR_PASSADA_ROUNDS");
+                }
+                Press("Botao Ver Resultados");
+                Assert.Equal("Pos Gameplay", Scene);
+
+                ana.Send("&REGISTRAR_RESET_GAME");
+                ana.Expect(l => l == "&GAMESTARTED");
+                Assert.Equal("Gameplay", Scene);
+                Assert.Equal(new[] { "Ana", "Beto" }, Manager.playersAtivos.Select(p => p.nomePlayer));
+            }
+        }
+        finally { server.Stop(); }
+    }
+
+    [Fact]
     public void AWrongRoomCodeShowsTheConnectFailure()
     {
         Lobby("Beto");
