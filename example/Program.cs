@@ -97,10 +97,14 @@ public static class Program
         {
             var b = go.GetComponent<Button>();
             string label = go.transform.childCount > 0 ? go.transform.GetChild(0).GetComponent<TMP_Text>()?.text : null;
-            buttons.Add(go.name + (label != null && label != go.name ? " [" + label + "]" : "") + (b != null && !b.interactable ? " (off)" : ""));
+            var marks = Enumerable.Range(1, Math.Max(0, go.transform.childCount - 1)).Select(i => go.transform.GetChild(i).gameObject).Where(m => m.activeInHierarchy);
+            buttons.Add(go.name + (label != null && label != go.name ? " [" + label + "]" : "") + (b != null && !b.interactable ? " (off)" : "")
+                + string.Concat(marks.Select(m => " {" + m.name + "}")));
             return;
         }
         if (Scenes.Panels.Contains(go)) Console.WriteLine("   [" + go.name + "]");
+        var image = go.GetComponent<Image>();
+        if (image != null && image.sprite != null) Console.WriteLine("   " + go.transform.parent?.gameObject.name + "/" + go.name + ": (" + image.sprite.name + ")");
         var text = go.GetComponent<TMP_Text>();
         if (text != null && text.text != "") Console.WriteLine("   " + go.transform.parent?.gameObject.name + "/" + go.name + ": " + text.text);
         var input = go.GetComponent<TMP_InputField>();

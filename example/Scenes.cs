@@ -27,6 +27,9 @@ public static class Scenes
         ("Estaciones del Año", "Estacoes", new[] { "Verano", "Invierno" }),
     };
 
+    /// <summary>The options of a category drop-down: all categories (index 10), then each one.</summary>
+    static IEnumerable<(string, int)> OpcoesCategoria => new[] { ("Todas las Categorías", 10) }.Concat(Categorias.Select((c, i) => (c.categoria, i)));
+
     public static readonly string[] Modos = { "Free Play", "Competition", "Survival", "Competition Multi", "Survival Multi", "Competition Wifi" };
     static readonly string[] Managers = { "Game Manager (Free Play)", "Game Manager (Competitive)", "Game Manager (Survival)", "Game Manager (Competitive Multi)", "Game Manager (Survival Multi)", "Game Manager (Competitive Wifi)" };
     static readonly string[] Niveis = { "Basico", "Intermediario", "Avancado" };
@@ -288,7 +291,7 @@ public static class Scenes
         for (int i = 0; i < 4; i++)
         {
             int n = i;
-            Input("InputField (" + (i + 1) + ")", multi.transform, s => Setup().SetNameMultiplayer(n), 5);
+            Input("InputField (" + (i + 1) + ")", multi.transform, s => Setup().SetNameMultiplayer(n), 5).AddComponent<loadName>().Set("indexInput", n);
             Button("Borrar (" + (i + 1) + ")", multi.transform, () => Setup().EraseNameMultiplayer(n), "Borrar");
         }
         Opcoes(multi.transform);
@@ -333,9 +336,7 @@ public static class Scenes
         GameObject categoria = Obj("Dropdown Categoria", painel);
         var cat = categoria.AddComponent<scr_Botao>();
         Text("Seleccion", categoria.transform, "Categoría");
-        var opcoes = new List<(string, int)> { ("Todas las Categorías", 10) };
-        opcoes.AddRange(Categorias.Select((c, i) => (c.categoria, i)));
-        foreach ((string nome, int indice) in opcoes)
+        foreach ((string nome, int indice) in OpcoesCategoria)
             Button("Opcion " + nome, categoria.transform, () => { cat.SelecionarOpcao(nome); Setup().SetCategoria(nome); Setup().SetCategoriaIndex(indice); }, nome);
 
         GameObject dificuldade = Obj("Dropdown Dificultad", painel);
@@ -467,10 +468,17 @@ public static class Scenes
                 gm.Set("perguntas_" + c.pool + "_" + Niveis[n], Perguntas(c.cartas, n));
 
         GameObject categoria = Obj("Botao Categoria", t);
-        Obj("Icone", categoria.transform).AddComponent<Image>();
+        GameObject icone = Obj("Icone", categoria.transform);
+        icone.AddComponent<Image>();
         Text("Texto", categoria.transform);
-        categoria.AddComponent<scr_Botao>();
-        categoria.AddComponent<changeIcon>().Set("setup", gm).Set("icones", Categorias.Select(c => Sprite("Icono " + c.categoria)).ToArray());
+        var cat = categoria.AddComponent<scr_Botao>();
+        var icon = categoria.AddComponent<changeIcon>().Set("setup", gm).Set("icones", Categorias.Select(c => Sprite("Icono " + c.categoria)).ToArray());
+        if (modo == "Free Play")
+        {
+            // The category drop-down of the game: the icon is shown, or hidden for all categories, as changeIcon.Start does.
+            foreach ((string nome, int indice) in OpcoesCategoria)
+                Button("Opcion " + nome, categoria.transform, () => { icone.SetActive(indice != 10); cat.MudarCategoria(nome); icon.MudarIcone(indice); }, nome);
+        }
 
         GameObject not = Obj("Notificacoes", t);
         not.AddComponent<LayoutElement>();
@@ -492,7 +500,7 @@ public static class Scenes
             GameObject espera = Panel("Canvas Esperando Jogador", t, true);
             espera.AddComponent<iniciarSincronizado>().Set("textoCanvas", Text("Cuenta", espera.transform, "Esperando al otro jugador"));
             var sair = man.AddComponent<scr_Botao>();
-            Button("Botao Salir de la Partida", t, sair.DesconectarPartidaWifi, "Salir");
+            Button("Botao Salir de la Partida", t, () => { sair.DesconectarPartidaWifi(); sair.MudarTela("Gameplay Menu"); }, "Salir");
         }
         else
         {

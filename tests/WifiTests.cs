@@ -63,6 +63,21 @@ public class WifiTests : World
 
     static gameplayManager Manager => Get<gameplayManager>("Game Manager (Competitive Wifi)");
 
+    /// <summary>This side joins with room code 1; the host is a real socket on 127.0.0.1:9632, handed to the test.</summary>
+    static void AsJoiner(string nome, Action<Peer> test)
+    {
+        Lobby(nome);
+        var server = new TcpListener(IPAddress.Loopback, 9632);
+        server.Start();
+        try
+        {
+            Scenes.Type("InsiraCodigo (Input)", "1");
+            Press("Botao_ConectarComServer", 0);
+            using (var host = new Peer(server.AcceptTcpClient())) test(host);
+        }
+        finally { server.Stop(); }
+    }
+
     [Fact]
     public void ListenerStartedInAwakeIsStoppedWhenTheObjectDeactivates()
     {
@@ -161,93 +176,75 @@ public class WifiTests : World
     [Fact]
     public void JoinerFollowsTheHost()
     {
-        Lobby("Beto");
-        var server = new TcpListener(IPAddress.Loopback, 9632);
-        server.Start();
-        try
+        AsJoiner("Beto", ana =>
         {
-            Scenes.Type("InsiraCodigo (Input)", "1");
-            Press("Botao_ConectarComServer", 0);
-            using (var ana = new Peer(server.AcceptTcpClient()))
-            {
-                Assert.False(Find("Botao_ConectarComServer").transform.GetChild(2).gameObject.activeInHierarchy);
-                ana.Send("%IDENTIFICACAO");
-                ana.Send("%IDENTIFICACAO|Ana");
-                Assert.Equal("&NAME|Beto|false", ana.Expect(l => true));
-                Assert.Equal("Ana", Setup.players[0].nomePlayer);
-                Assert.Equal("Beto", Setup.players[1].nomePlayer);
-                ana.Send("&SETUP& Categoria Selecionada|Frutas| &CategoriaIndex |x| &DificuldadeSelecionada |3| &RoundsSelecionados |5");
-                ana.Send("&SETUP& Categoria Selecionada|Frutas| &CategoriaIndex |2| &DificuldadeSelecionada |3| &RoundsSelecionados |5");
-                Frames(4);
-                Assert.Equal("Competition Wifi", Setup.modoDeJogo);
-                Assert.Equal("Frutas", Setup.categoriaSelecionada);
-                Assert.Equal(2, Setup.categoriaIndex);
-                Assert.Equal(3, Setup.dificuldadeSelecionada);
-                Assert.Equal(5, Setup.roundsSelecionados);
-                Assert.Equal("Ana", Text(Find("Jugador Conectado (Anfitrion)"), 0));
-                Assert.False(Get<Button>("Botao_ConectarComServer").interactable);
-                Assert.True(Find("Botao_ConectarComServer").transform.GetChild(1).gameObject.activeInHierarchy);
+            Assert.False(Find("Botao_ConectarComServer").transform.GetChild(2).gameObject.activeInHierarchy);
+            ana.Send("%IDENTIFICACAO");
+            ana.Send("%IDENTIFICACAO|Ana");
+            Assert.Equal("&NAME|Beto|false", ana.Expect(l => true));
+            Assert.Equal("Ana", Setup.players[0].nomePlayer);
+            Assert.Equal("Beto", Setup.players[1].nomePlayer);
+            ana.Send("&SETUP& Categoria Selecionada|Frutas| &CategoriaIndex |x| &DificuldadeSelecionada |3| &RoundsSelecionados |5");
+            ana.Send("&SETUP& Categoria Selecionada|Frutas| &CategoriaIndex |2| &DificuldadeSelecionada |3| &RoundsSelecionados |5");
+            Frames(4);
+            Assert.Equal("Competition Wifi", Setup.modoDeJogo);
+            Assert.Equal("Frutas", Setup.categoriaSelecionada);
+            Assert.Equal(2, Setup.categoriaIndex);
+            Assert.Equal(3, Setup.dificuldadeSelecionada);
+            Assert.Equal(5, Setup.roundsSelecionados);
+            Assert.Equal("Ana", Text(Find("Jugador Conectado (Anfitrion)"), 0));
+            Assert.False(Get<Button>("Botao_ConectarComServer").interactable);
+            Assert.True(Find("Botao_ConectarComServer").transform.GetChild(1).gameObject.activeInHierarchy);
 
-                ana.Send("&STARTGAME&");
-                Assert.Equal("&GAMESTARTED", ana.Expect(l => true));
-                Assert.Equal("Gameplay", Scene);
-                Assert.Null(Find("Targets"));
-                ana.Send("&REMOVERCANVAS");
-                string pedido = ana.Expect(l => l.StartsWith("&INDEX_PROX_PERGUNTA|"));
-                int index = int.Parse(pedido.Split('|')[1]);
-                string esperada = Manager.filaPerguntas[index].pergunta;
-                ana.Send("&CHAMAR_PROX_PERGUNTA|" + index);
-                Frames(3);
-                Assert.Equal(esperada, Manager.perguntaAtual.pergunta);
-                Assert.Null(Find("Targets"));
-                ana.Send("&REGISTRAR_ACERTO|");
-                ana.Send("&REGISTRAR_PASSADA_ROUNDS");
-                Frames(4);
-                Assert.Equal(1, Manager.playersAtivos[0].pontuacaoPlayer);
-                Assert.Equal(1, Manager.playerAtual);
-                Assert.True(Find("Targets").activeInHierarchy);
+            ana.Send("&STARTGAME&");
+            Assert.Equal("&GAMESTARTED", ana.Expect(l => true));
+            Assert.Equal("Gameplay", Scene);
+            Assert.Null(Find("Targets"));
+            ana.Send("&REMOVERCANVAS");
+            string pedido = ana.Expect(l => l.StartsWith("&INDEX_PROX_PERGUNTA|"));
+            int index = int.Parse(pedido.Split('|')[1]);
+            string esperada = Manager.filaPerguntas[index].pergunta;
+            ana.Send("&CHAMAR_PROX_PERGUNTA|" + index);
+            Frames(3);
+            Assert.Equal(esperada, Manager.perguntaAtual.pergunta);
+            Assert.Null(Find("Targets"));
+            ana.Send("&REGISTRAR_ACERTO|");
+            ana.Send("&REGISTRAR_PASSADA_ROUNDS");
+            Frames(4);
+            Assert.Equal(1, Manager.playersAtivos[0].pontuacaoPlayer);
+            Assert.Equal(1, Manager.playerAtual);
+            Assert.True(Find("Targets").activeInHierarchy);
 
-                ana.Send("&CLOSE_SERVER");
-                Frames(3);
-                Assert.Equal("Beto", Setup.players[0].nomePlayer);
-                Assert.Equal("", Setup.players[1].nomePlayer);
-                Assert.False(Get<Cliente_Wifi>("Cliente (Wifi)").socketReady);
-            }
-        }
-        finally { server.Stop(); }
+            ana.Send("&CLOSE_SERVER");
+            Frames(3);
+            Assert.Equal("Beto", Setup.players[0].nomePlayer);
+            Assert.Equal("", Setup.players[1].nomePlayer);
+            Assert.False(Get<Cliente_Wifi>("Cliente (Wifi)").socketReady);
+        });
     }
 
     [Fact]
     public void JoinerReplayKeepsBothPlayersHostFirst()
     {
-        Lobby("Beto");
-        var server = new TcpListener(IPAddress.Loopback, 9632);
-        server.Start();
-        try
+        AsJoiner("Beto", ana =>
         {
-            Scenes.Type("InsiraCodigo (Input)", "1");
-            Press("Botao_ConectarComServer", 0);
-            using (var ana = new Peer(server.AcceptTcpClient()))
+            ana.Send("%IDENTIFICACAO|Ana");
+            ana.Send("&SETUP& Categoria Selecionada|Frutas| &CategoriaIndex |2| &DificuldadeSelecionada |1| &RoundsSelecionados |1");
+            ana.Send("&STARTGAME&");
+            ana.Expect(l => l == "&GAMESTARTED");
+            for (int turno = 0; turno < 2; turno++)
             {
-                ana.Send("%IDENTIFICACAO|Ana");
-                ana.Send("&SETUP& Categoria Selecionada|Frutas| &CategoriaIndex |2| &DificuldadeSelecionada |1| &RoundsSelecionados |1");
-                ana.Send("&STARTGAME&");
-                ana.Expect(l => l == "&GAMESTARTED");
-                for (int turno = 0; turno < 2; turno++)
-                {
-                    ana.Send("&REGISTRAR_ACERTO|");
-                    ana.Send("&REGISTRAR_PASSADA_ROUNDS");
-                }
-                Press("Botao Ver Resultados");
-                Assert.Equal("Pos Gameplay", Scene);
-
-                ana.Send("&REGISTRAR_RESET_GAME");
-                ana.Expect(l => l == "&GAMESTARTED");
-                Assert.Equal("Gameplay", Scene);
-                Assert.Equal(new[] { "Ana", "Beto" }, Manager.playersAtivos.Select(p => p.nomePlayer));
+                ana.Send("&REGISTRAR_ACERTO|");
+                ana.Send("&REGISTRAR_PASSADA_ROUNDS");
             }
-        }
-        finally { server.Stop(); }
+            Press("Botao Ver Resultados");
+            Assert.Equal("Pos Gameplay", Scene);
+
+            ana.Send("&REGISTRAR_RESET_GAME");
+            ana.Expect(l => l == "&GAMESTARTED");
+            Assert.Equal("Gameplay", Scene);
+            Assert.Equal(new[] { "Ana", "Beto" }, Manager.playersAtivos.Select(p => p.nomePlayer));
+        });
     }
 
     [Fact]
