@@ -103,10 +103,11 @@ public static class Program
             return;
         }
         if (Scenes.Panels.Contains(go)) Console.WriteLine("   [" + go.name + "]");
+        string path = "   " + go.transform.parent?.gameObject.name + "/" + go.name + ": ";
         var image = go.GetComponent<Image>();
-        if (image != null && image.sprite != null) Console.WriteLine("   " + go.transform.parent?.gameObject.name + "/" + go.name + ": (" + image.sprite.name + ")");
+        if (image != null && image.sprite != null) Console.WriteLine(path + "(" + image.sprite.name + ")");
         var text = go.GetComponent<TMP_Text>();
-        if (text != null && text.text != "") Console.WriteLine("   " + go.transform.parent?.gameObject.name + "/" + go.name + ": " + text.text);
+        if (text != null && text.text != "") Console.WriteLine(path + text.text);
         var input = go.GetComponent<TMP_InputField>();
         if (input != null) Console.WriteLine("   <" + go.name + "> " + input.text);
         for (int i = 0; i < go.transform.childCount; i++) Walk(go.transform.GetChild(i).gameObject, buttons);

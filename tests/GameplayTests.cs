@@ -29,7 +29,7 @@ public class GameplayTests : World
         Host.Frames(1);
     }
 
-    static void Next(gameplayManager gm)
+    internal static void Next(gameplayManager gm)
     {
         Card(gm, false);
         Press("Botao_Proxima_Perrgunta(Big)");

@@ -77,10 +77,7 @@ public class MenuTests : World
         for (int i = 0; i < 3; i++)
         {
             turnos.Add(Text(gm.gameObject, 3));
-            string carta = Scenes.Cards.Keys.First(c => !gm.perguntaAtual.respostas.Contains(c));
-            Scenes.Show(carta, true);
-            Scenes.Show(carta, false);
-            Press("Botao_Proxima_Perrgunta(Big)");
+            GameplayTests.Next(gm);
         }
         Assert.Equal(new[] { "Ana", "Beto", "Ana" }, turnos);
     }
