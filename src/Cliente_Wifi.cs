@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.IO;
@@ -25,6 +26,8 @@ public class Cliente_Wifi : MonoBehaviour
     private NetworkStream stream;
     private StreamWriter writer;
     private StreamReader reader;
+    // The bytes of a line whose end has not arrived yet.
+    private List<byte> linhaRecebida = new List<byte>();
 
     public setupInfo setup;
 
@@ -87,15 +90,19 @@ public class Cliente_Wifi : MonoBehaviour
     {
         if(socketReady)
         {
-            // This runs only when unread bytes are waiting on the stream, and handles at most one
-            // line per frame.
-            if(stream.DataAvailable)
+            // Bytes are taken only while the stream has unread ones, and a line is handled at its
+            // end, so every line that one read brings is handled and a frame never waits for one.
+            while(socketReady && stream.DataAvailable)
             {
-                string data = reader.ReadLine();
-                if(data != null)
+                int b = stream.ReadByte();
+                if(b != '\n')
                 {
-                    OnIncomingData(data);
+                    linhaRecebida.Add((byte)b);
+                    continue;
                 }
+                string data = System.Text.Encoding.UTF8.GetString(linhaRecebida.ToArray()).TrimEnd('\r');
+                linhaRecebida.Clear();
+                OnIncomingData(data);
             }
         }
     }
@@ -155,6 +162,7 @@ public class Cliente_Wifi : MonoBehaviour
             stream = socket.GetStream();
             writer = new StreamWriter(stream);
             reader = new StreamReader(stream);
+            linhaRecebida.Clear();
 
             socketReady = true;
 
@@ -408,6 +416,7 @@ public class Cliente_Wifi : MonoBehaviour
         {
             if (campoDeTexto.text != "")
             {
+                ipOctanes = localIP.Split('.');
                 localIP = ipOctanes[0] + "." + ipOctanes[1] + "." + ipOctanes[2] + "." + campoDeTexto.text;
             }
         }

@@ -72,53 +72,63 @@ public class Server_Wifi : MonoBehaviour
             return;
         }
 
-        foreach(ServerClient c in clients)
+        // AcceptTcpClient adds to clients from a thread-pool thread, so the list is used under
+        // its lock.
+        lock (clients)
         {
-            if(!IsConnected(c.tcp))
+            foreach(ServerClient c in clients)
             {
-                c.tcp.Close();
-                // Dead clients are removed after the loop, because removing inside the foreach
-                // would throw.
-                disconectList.Add(c);
-                continue;
-            }
-            else
-            {
-                NetworkStream stream = c.tcp.GetStream();
-                if(stream.DataAvailable)
+                if(!IsConnected(c.tcp))
                 {
-                    //codigo de aqui recebe quando algum client fala algo pro server
-                    StreamReader reader = new StreamReader(stream, true);
-                    string data = reader.ReadLine();
-
-                    if(data != null)
+                    c.tcp.Close();
+                    // Dead clients are removed after the loop, because removing inside the foreach
+                    // would throw.
+                    disconectList.Add(c);
+                    continue;
+                }
+                else
+                {
+                    NetworkStream stream = c.tcp.GetStream();
+                    // Bytes are taken only while the stream has unread ones, and a command is
+                    // handled at the end of its line, so every command that one read brings is
+                    // handled.
+                    while(stream.DataAvailable)
                     {
+                        //codigo de aqui recebe quando algum client fala algo pro server
+                        int b = stream.ReadByte();
+                        if(b != '\n')
+                        {
+                            c.linhaRecebida.Add((byte)b);
+                            continue;
+                        }
+                        string data = System.Text.Encoding.UTF8.GetString(c.linhaRecebida.ToArray()).TrimEnd('\r');
+                        c.linhaRecebida.Clear();
                         AoReceberMensagens(c, data);
                     }
                 }
+
+
             }
 
-            
-        }
+            // This counts &GAMESTARTED messages. At 2, both devices have loaded the game scene.
+            // Incrementing to 3 makes the broadcast happen only once.
+            if (playersJogando == 2)
+            {
+                EnviarMensagemDoServidor("&REMOVERCANVAS", clients);
+                playersJogando++;
+            }
 
-        // This counts &GAMESTARTED messages. At 2, both devices have loaded the game scene.
-        // Incrementing to 3 makes the broadcast happen only once.
-        if (playersJogando == 2)
-        {
-            EnviarMensagemDoServidor("&REMOVERCANVAS", clients);
-            playersJogando++;
-        }
+            //gerencia a mensagem de desconectar
+            for(int i = 0; i < disconectList.Count; i++)
+            {
+                // This tries every client, including the dead one; the send failure is caught and
+                // logged. Removing entry i and stepping back makes sure no entry is skipped.
+                EnviarMensagemDoServidor(disconectList[i].clientName + " se desconectou", clients);
 
-        //gerencia a mensagem de desconectar
-        for(int i = 0; i < disconectList.Count; i++)
-        {
-            // This tries every client, including the dead one; the send failure is caught and
-            // logged. Removing entry i and stepping back makes sure no entry is skipped.
-            EnviarMensagemDoServidor(disconectList[i].clientName + " se desconectou", clients);
-
-            clients.Remove(disconectList[i]);
-            disconectList.RemoveAt(i);
-            i--;
+                clients.Remove(disconectList[i]);
+                disconectList.RemoveAt(i);
+                i--;
+            }
         }
     }
 
@@ -143,6 +153,11 @@ public class Server_Wifi : MonoBehaviour
     {
         try
         {
+            // Sockets accepted before the listener last stopped are closed before they are let go.
+            foreach (ServerClient c in clients)
+            {
+                c.tcp.Close();
+            }
             clients.Clear();
             disconectList.Clear();
 
@@ -250,7 +265,11 @@ public class Server_Wifi : MonoBehaviour
     private void AcceptTcpClient(System.IAsyncResult ar)
     {
         TcpListener listener = (TcpListener)ar.AsyncState;
-        clients.Add(new ServerClient(listener.EndAcceptTcpClient(ar)));
+        ServerClient novoCliente = new ServerClient(listener.EndAcceptTcpClient(ar));
+        lock (clients)
+        {
+            clients.Add(novoCliente);
+        }
 
         // Re-armed right away so the next connection can be accepted.
         StartListening();
@@ -258,7 +277,7 @@ public class Server_Wifi : MonoBehaviour
         string data = "%IDENTIFICACAO" + "|" + setup.players[0].nomePlayer;
 
         List<ServerClient> newClient = new List<ServerClient>();
-        newClient.Add(clients[clients.Count - 1]);
+        newClient.Add(novoCliente);
 
         // Only the newcomer receives the host's name.
         EnviarMensagemDoServidor(data, newClient);
@@ -349,20 +368,23 @@ public class Server_Wifi : MonoBehaviour
     //Envia informacoes para o server e os clientes
     public void EnviarMensagemDoServidor(string mensagem, List<ServerClient> cl)
     {
-        foreach (ServerClient c in cl)
+        lock (cl)
         {
-            try
+            foreach (ServerClient c in cl)
             {
-                // The writer is never closed, because closing it would also close the client's
-                // network stream. A failure for one client still lets the rest receive the
-                // message.
-                StreamWriter writer = new StreamWriter(c.tcp.GetStream());
-                writer.WriteLine(mensagem);
-                writer.Flush();
-            }
-            catch (System.Exception ex)
-            {
-                Debug.Log("Erro: " + ex.Message + " para o player: " + c.clientName);
+                try
+                {
+                    // The writer is never closed, because closing it would also close the client's
+                    // network stream. A failure for one client still lets the rest receive the
+                    // message.
+                    StreamWriter writer = new StreamWriter(c.tcp.GetStream());
+                    writer.WriteLine(mensagem);
+                    writer.Flush();
+                }
+                catch (System.Exception ex)
+                {
+                    Debug.Log("Erro: " + ex.Message + " para o player: " + c.clientName);
+                }
             }
         }
     }
@@ -378,6 +400,8 @@ public class Server_Wifi : MonoBehaviour
 public class ServerClient
 {
     public TcpClient tcp;
+    // The bytes of a command whose line end has not arrived yet.
+    public List<byte> linhaRecebida = new List<byte>();
     public string clientName;
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -51,13 +52,12 @@ public class ativarPlayersPlacar : MonoBehaviour
 
     public void ChamarPlacarComDelay(int tempoDeDelay)
     {
-        // Example: a delay of 2 at targetFrameRate 60 gives 120, which does not show the board.
-        // The board is shown only when the scaled value is zero or less, for example with a delay
-        // of 0.
+        // Example: a delay of 2 at targetFrameRate 60 gives 120, so the board is shown 120 frames
+        // later. A scaled value of zero or less, for example with a delay of 0, shows it at once.
         tempoDeDelay *= Application.targetFrameRate;
         if (tempoDeDelay > 0)
         {
-            tempoDeDelay--;
+            StartCoroutine(ContarFramesDoPlacar(tempoDeDelay));
         }
         else
         {
@@ -66,6 +66,16 @@ public class ativarPlayersPlacar : MonoBehaviour
                 transform.GetChild(i).gameObject.SetActive(true);
             }
         }
+    }
+
+    IEnumerator ContarFramesDoPlacar(int frames)
+    {
+        while (frames > 0)
+        {
+            frames--;
+            yield return null;
+        }
+        ChamarPlacarComDelay(0);
     }
 
     public void SumirPlacar()

@@ -663,8 +663,8 @@ public class gameplayManager : MonoBehaviour
                 }
 
                 // The queue starts with basic questions below round 50. At round 50 it switches to
-                // intermediate, and at round 75 to advanced. Rounds after 75 whose queue runs
-                // empty fall through all three checks and leave the queue unchanged.
+                // intermediate, and at round 75 to advanced. A queue that runs empty in between
+                // is refilled from the pool of its round.
                 if (dificuldadeSelecionada == 4 && roundAtual < 50)
                 {
                     filaPerguntas.Clear();
@@ -681,7 +681,7 @@ public class gameplayManager : MonoBehaviour
                     filaPerguntas.AddRange(perguntas_Estacoes_Basico.ToList());
                 }
 
-                if (dificuldadeSelecionada == 4 && roundAtual == 50)
+                if (dificuldadeSelecionada == 4 && roundAtual >= 50 && roundAtual < 75)
                 {
                     filaPerguntas.Clear();
                     foreach (AudioSource source in GetComponents<AudioSource>())
@@ -701,7 +701,7 @@ public class gameplayManager : MonoBehaviour
                     filaPerguntas.AddRange(perguntas_Estacoes_Intermediario.ToList());
                 }
 
-                if (dificuldadeSelecionada == 4 && roundAtual == 75)
+                if (dificuldadeSelecionada == 4 && roundAtual >= 75)
                 {
                     filaPerguntas.Clear();
                     foreach (AudioSource source in GetComponents<AudioSource>())
@@ -903,6 +903,10 @@ public class gameplayManager : MonoBehaviour
 
             foreach (Pergunta p in filaPerguntas)
             {
+                if (p.snd_pergunta.source != null)
+                {
+                    Destroy(p.snd_pergunta.source);
+                }
                 p.snd_pergunta.source = gameObject.AddComponent<AudioSource>();
                 p.snd_pergunta.source.clip = p.snd_pergunta.clip;
                 p.snd_pergunta.source.volume = 1;
@@ -1034,7 +1038,7 @@ public class gameplayManager : MonoBehaviour
                 // Destroying every AudioSource on this object also removes sources that questions
                 // still in the old list had attached. The loop at the end of the rebuild then
                 // attaches fresh sources to the new list.
-                if (dificuldadeSelecionada == 4 && roundAtual == 50)
+                if (dificuldadeSelecionada == 4 && roundAtual >= 50 && roundAtual < 75)
                 {
                     filaPerguntas.Clear();
                     foreach (AudioSource source in GetComponents<AudioSource>())
@@ -1056,7 +1060,7 @@ public class gameplayManager : MonoBehaviour
                     filaPerguntas.AddRange(perguntas_Estacoes_Intermediario.ToList());
                 }
 
-                if (dificuldadeSelecionada == 4 && roundAtual == 75)
+                if (dificuldadeSelecionada == 4 && roundAtual >= 75)
                 {
                     filaPerguntas.Clear();
                     foreach (AudioSource source in GetComponents<AudioSource>())
@@ -1256,10 +1260,14 @@ public class gameplayManager : MonoBehaviour
                 }
             }
 
-            // Each question in the new queue gets its own AudioSource on this GameObject. Rebuilds
-            // that skip the Destroy loop add another set of sources on top of the existing ones.
+            // Each question in the new queue gets its own AudioSource on this GameObject, in place
+            // of the one an earlier rebuild gave it.
             foreach (Pergunta p in filaPerguntas)
             {
+                if (p.snd_pergunta.source != null)
+                {
+                    Destroy(p.snd_pergunta.source);
+                }
                 p.snd_pergunta.source = gameObject.AddComponent<AudioSource>();
                 p.snd_pergunta.source.clip = p.snd_pergunta.clip;
                 p.snd_pergunta.source.volume = 1;
@@ -1453,7 +1461,7 @@ public class gameplayManager : MonoBehaviour
         }
         if (!is_server && playerAtual == 1)
         {
-            proxPerguntaBig.GetComponent<Button>().interactable = true;
+            proxPerguntaBig.GetComponent<Button>().interactable = false;
         }
         // 60*2 fixed steps, about 2.4 seconds at the default fixed timestep, before ChamarPlacar
         // runs.
@@ -1491,7 +1499,7 @@ public class gameplayManager : MonoBehaviour
         }
         if (!is_server && playerAtual == 1)
         {
-            proxPerguntaBig.GetComponent<Button>().interactable = true;
+            proxPerguntaBig.GetComponent<Button>().interactable = false;
         }
         dlayScore = 60*2;
         acertou = true;

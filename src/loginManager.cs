@@ -168,6 +168,8 @@ public class logIn : MonoBehaviour
 
         if (uwr.isNetworkError || uwr.isHttpError) {//Error.  
             Debug.LogError("Erro JSON: " + uwr.error);
+            failLogInPopUp.SetActive(true);
+            loadingLogin.SetActive(false);
         } else {//Success.  
             string JsonString = ("{\"userData\":" + uwr.downloadHandler.text + "}");// Unity não suporta JSON array como primeiro elemento, então é preciso antes distrinchar
 

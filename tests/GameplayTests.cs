@@ -115,6 +115,18 @@ public class GameplayTests : World
         gm.roundAtual = 75;
         gm.ChamarProximaPergunta();
         Assert.StartsWith("Muestra rápido: ", gm.perguntaAtual.pergunta);
+
+        // A pool that runs out between those rounds is refilled from the pool of its round, in
+        // both ways of asking a question.
+        gm.roundAtual = 60;
+        gm.filaPerguntas.Clear();
+        gm.ChamarProximaPergunta();
+        Assert.StartsWith("Encuentra la carta: ", gm.perguntaAtual.pergunta);
+        gm.roundAtual = 80;
+        gm.filaPerguntas.Clear();
+        gm.ChamarProximaPerguntaServer(0);
+        Assert.StartsWith("Muestra rápido: ", gm.perguntaAtual.pergunta);
+        Assert.Equal(19, gm.filaPerguntas.Count);
     }
 
     [Fact]
@@ -228,6 +240,16 @@ public class GameplayTests : World
         Press("Botao_Proxima_Perrgunta(Big)");
         Assert.Equal(0, gm.playerAtual);
         Assert.Equal(1, gm.roundAtual);
+
+        // A delay in seconds waits that many frames at the target frame rate.
+        ativarPlayersPlacar board = placar.GetComponent<ativarPlayersPlacar>();
+        board.SumirPlacar();
+        Application.targetFrameRate = 60;
+        board.ChamarPlacarComDelay(1);
+        Host.Frames(59);
+        Assert.False(placar.transform.GetChild(0).gameObject.activeInHierarchy);
+        Host.Frames(1);
+        Assert.True(placar.transform.GetChild(0).gameObject.activeInHierarchy);
     }
 
     [Fact]

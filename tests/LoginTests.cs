@@ -121,13 +121,14 @@ public class LoginTests : World
     }
 
     [Fact]
-    public void ServiceNotRunningLogsANetworkError()
+    public void ServiceNotRunningShowsTheFailure()
     {
         Start();
         OpenLogin();
         TypeAndConfirm("ana", "x");
         Assert.True(WaitFor(() => Host.Logs.Any(l => l.StartsWith("[error] Erro JSON: "))));
-        Assert.Null(Find("Pop Up LogIn Fallo"));
+        Assert.NotNull(Find("Pop Up LogIn Fallo"));
+        Assert.Null(Find("Cargando LogIn"));
     }
 
     [Fact]

@@ -27,10 +27,10 @@ public class WifiTests : World
             new Thread(() => { try { string l; while ((l = reader.ReadLine()) != null) lines.Add(l); } catch (Exception) { } }) { IsBackground = true }.Start();
         }
 
-        /// <summary>One line, then a few frames: the game's readers take one line per frame and drop a burst.</summary>
-        public void Send(string line)
+        /// <summary>The lines in one write, so they arrive together, then a few frames.</summary>
+        public void Send(params string[] lines)
         {
-            writer.WriteLine(line);
+            writer.Write(string.Concat(lines.Select(l => l + "\n")));
             for (int i = 0; i < 6; i++) { Host.Frames(1); Thread.Sleep(5); }
         }
 
@@ -110,9 +110,7 @@ public class WifiTests : World
             // Malformed messages are ignored: no broadcast answers them.
             beto.Send("&NAME|sem-papel");
 
-            beto.Send("&INDEX_PROX_PERGUNTA|abc");
-            beto.Send("&ACERTOU");
-            beto.Send("&PING");
+            beto.Send("&INDEX_PROX_PERGUNTA|abc", "&ACERTOU", "&PING");
             Assert.Equal("Server confirmou acao[Beto]: &PING", beto.Expect(l => !l.StartsWith("&SETUP&")));
             Press("Botao_PlayGame", 0);
             beto.Expect(l => l == "&STARTGAME&");
@@ -208,12 +206,24 @@ public class WifiTests : World
             Frames(3);
             Assert.Equal(esperada, Manager.perguntaAtual.pergunta);
             Assert.Null(Find("Targets"));
-            ana.Send("&REGISTRAR_ACERTO|");
-            ana.Send("&REGISTRAR_PASSADA_ROUNDS");
+            ana.Send("&REGISTRAR_ACERTO|", "&REGISTRAR_PASSADA_ROUNDS");
             Frames(4);
             Assert.Equal(1, Manager.playersAtivos[0].pontuacaoPlayer);
             Assert.Equal(1, Manager.playerAtual);
             Assert.True(Find("Targets").activeInHierarchy);
+
+            // On this side's own turn, right or wrong, its next-question button stays off.
+            ana.Send("&REGISTRAR_ACERTO|");
+            Button proxima = Get<Button>("Botao_Proxima_Perrgunta(Big)");
+            Assert.False(proxima.interactable);
+            Frames(125);
+            ana.Send("&REGISTRAR_PASSADA_ROUNDS");
+            ana.Send("&REGISTRAR_ERRO");
+            Frames(125);
+            Assert.True(proxima.interactable);
+            ana.Send("&REGISTRAR_PASSADA_ROUNDS");
+            ana.Send("&REGISTRAR_ERRO");
+            Assert.False(proxima.interactable);
 
             ana.Send("&CLOSE_SERVER");
             Frames(3);
