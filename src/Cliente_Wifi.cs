@@ -25,7 +25,6 @@ public class Cliente_Wifi : MonoBehaviour
     private TcpClient socket;
     private NetworkStream stream;
     private StreamWriter writer;
-    private StreamReader reader;
     // The bytes of a line whose end has not arrived yet.
     private List<byte> linhaRecebida = new List<byte>();
 
@@ -161,7 +160,6 @@ public class Cliente_Wifi : MonoBehaviour
             socket = new TcpClient(serverIP, port);
             stream = socket.GetStream();
             writer = new StreamWriter(stream);
-            reader = new StreamReader(stream);
             linhaRecebida.Clear();
 
             socketReady = true;
@@ -444,7 +442,6 @@ public class Cliente_Wifi : MonoBehaviour
         }
 
         writer.Close();
-        reader.Close();
         socket.Close();
         socketReady = false;
     }
