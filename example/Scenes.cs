@@ -269,10 +269,9 @@ public static class Scenes
         foreach (string modo in Modos)
         {
             GameObject alvo = modo == "Competition Wifi" ? wifi : modo.EndsWith("Multi") ? multi : solo;
-            string m = modo;
             Button("Botao " + modo, modos.transform, () =>
             {
-                Setup().SetModoDeJogo(m);
+                Setup().SetModoDeJogo(modo);
                 if (alvo != multi) for (int i = 1; i < 4; i++) Setup().DesativarPlayer(i);
                 modos.SetActive(false);
                 alvo.SetActive(true);
@@ -395,9 +394,8 @@ public static class Scenes
         if (centro == null) return;
         var gerente = centro.GetComponent<gerenciadorInfoDicionario>();
         Transform conteudo = gerente.conteudoPai.transform;
-        float valor = gerente.swipeScr.scrollbar.value;
-        int item = (int)Math.Round(valor * (conteudo.childCount - 1));
-        if (gerente.nome == "" || item != (int)gerente.index)
+        int item = (int)Math.Round(gerente.swipeScr.scrollbar.value * (conteudo.childCount - 1));
+        if (gerente.nome == "" || item != gerente.index)
             Host.Trigger(centro.GetComponent<Collider>(), conteudo.GetChild(item).GetComponent<Collider>());
     }
 
@@ -487,7 +485,7 @@ public static class Scenes
         Panel("Fallaste", not.transform, false);
 
         bool wifi = modo == "Competition Wifi";
-        GameObject proxima = Button("Botao_Proxima_Perrgunta(Big)", t, wifi ? (Action)gm.PassarRoundsWifi : gm.PassarRounds, "Siguiente pregunta", false);
+        GameObject proxima = Button("Botao_Proxima_Perrgunta(Big)", t, wifi ? gm.PassarRoundsWifi : gm.PassarRounds, "Siguiente pregunta", false);
 
         GameObject fim = Panel("Canvas Fin del Juego", t, false);
         var fimBotao = fim.AddComponent<scr_Botao>();
