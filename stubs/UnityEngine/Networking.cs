@@ -41,8 +41,7 @@ namespace UnityEngine.Networking
         {
             string host = Environment.GetEnvironmentVariable("UNITY_WEBREQUEST_HOST");
             if (string.IsNullOrEmpty(host)) return url;
-            var uri = new Uri(url);
-            return host.TrimEnd('/') + uri.PathAndQuery;
+            return host.TrimEnd('/') + new Uri(url).PathAndQuery;
         }
 
         public UnityWebRequestAsyncOperation SendWebRequest()

@@ -228,7 +228,7 @@ namespace UnityEngine
 
     public class RectTransform : Transform { }
 
-    public class UnityException : Exception { public UnityException(string m) : base(m) { } }
+    public class UnityException : Exception { public UnityException(string message) : base(message) { } }
 
     public sealed class Coroutine
     {
