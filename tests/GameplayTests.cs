@@ -160,8 +160,7 @@ public class GameplayTests : World
     {
         gameplayManager gm = Play("Competition", "Animales", "Básico", 2, "Ana");
         Host.Seconds(1);
-        float tempo = gm.playersAtivos[0].tempoPlayer;
-        Assert.InRange(tempo, 0.9f, 1.2f);
+        Assert.InRange(gm.playersAtivos[0].tempoPlayer, 0.9f, 1.2f);
         Card(gm, true);
         float respondida = gm.playersAtivos[0].tempoPlayer;
         Host.Seconds(1);

@@ -51,10 +51,8 @@ public class SharingTests : World
         Answer(Gate.transform.GetChild(0).gameObject, true).GetComponent<scr_Botao>().ChecarParentalControl();
         Assert.False(File.Exists(file));
         Host.Frames(1);
-        byte[] png = File.ReadAllBytes(file);
-        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
-        string sheet = Host.Shown.Last();
-        Assert.StartsWith("share sheet: files [" + file + "] subject \"Juega y Aprende\" text \"Juega y Aprende: jogo educativo", sheet);
+        Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(file).Take(4));
+        Assert.StartsWith("share sheet: files [" + file + "] subject \"Juega y Aprende\" text \"Juega y Aprende: jogo educativo", Host.Shown.Last());
         Assert.Contains("Share result: Unknown, selected app: ", Host.Logs);
     }
 

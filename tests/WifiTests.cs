@@ -28,9 +28,9 @@ public class WifiTests : World
         }
 
         /// <summary>The lines in one write, so they arrive together, then a few frames.</summary>
-        public void Send(params string[] lines)
+        public void Send(params string[] outgoing)
         {
-            writer.Write(string.Concat(lines.Select(l => l + "\n")));
+            writer.Write(string.Concat(outgoing.Select(l => l + "\n")));
             for (int i = 0; i < 6; i++) { Host.Frames(1); Thread.Sleep(5); }
         }
 
